@@ -134,7 +134,7 @@ public class Player : MonoBehaviour {
     /// Animator speed never drops to 1 or below through this call.
     /// </summary>
     public void DecreaseSpeed() {
-        if (animator.speed > 1) {
+        if (animator.speed > 2) {
             animator.speed -= 1;
         }
     }
