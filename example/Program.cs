@@ -47,7 +47,7 @@ public static class Program {
     }
 
     public static IEnumerable<T> Shown<T>() where T : Behaviour {
-        return GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).Where(c => c.enabled).ToList();
+        return GameObject.ActiveComponents<T>().Where(c => c.enabled).ToList();
     }
 
     public static string Screen() {

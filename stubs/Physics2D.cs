@@ -51,8 +51,7 @@ public static class Physics2D {
     static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
     static IEnumerable<BoxCollider2D> Colliders(int layerMask) {
-        return GameObject.scene.Where(g => g.activeInHierarchy && (layerMask & 1 << g.layer) != 0)
-            .SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(c => c.enabled).ToList();
+        return GameObject.ActiveComponents<BoxCollider2D>().Where(c => c.enabled && (layerMask & 1 << c.gameObject.layer) != 0).ToList();
     }
 
     public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) {
@@ -92,7 +91,7 @@ public static class Physics2D {
     // collider that starts touching another sends OnCollisionEnter2D to both objects.
     internal static void Simulate(float deltaTime) {
         touching.RemoveWhere(pair => !pair.Item1 || !pair.Item2);
-        foreach (Rigidbody2D body in GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).Where(b => b.simulated).ToList()) {
+        foreach (Rigidbody2D body in GameObject.ActiveComponents<Rigidbody2D>().Where(b => b.simulated)) {
             body.velocity += gravity * body.gravityScale * deltaTime;
             BoxCollider2D box = body.GetComponent<BoxCollider2D>();
             float bottomBefore = box ? box.min.y : 0;

@@ -57,7 +57,7 @@ public class Object {
     }
 
     public static T FindObjectOfType<T>() where T : Component {
-        return GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        return GameObject.ActiveComponents<T>().FirstOrDefault();
     }
 }
 
@@ -77,6 +77,11 @@ public class GameObject : Object {
         if (!prefab) {
             scene.Add(this);
         }
+    }
+
+    // The components of type T on the objects that are active in the scene, as a snapshot.
+    internal static List<T> ActiveComponents<T>() {
+        return scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
     }
 
     public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -391,7 +396,7 @@ public static class Host {
     }
 
     static List<MonoBehaviour> Running(bool enabledOnly) {
-        return GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled || !enabledOnly).ToList();
+        return GameObject.ActiveComponents<MonoBehaviour>().Where(b => b.enabled || !enabledOnly).ToList();
     }
 
     static bool Alive(Behaviour b) => b && b.gameObject.activeInHierarchy;
