@@ -69,13 +69,14 @@ public class LevelController : MonoBehaviour {
     [HideInInspector] public int coinsSpawnedByCloud = 0;
 
     /// <summary>
-    /// If the menu's GameController is absent the level reloads the menu; a second LevelController
-    /// destroys itself so instance stays unique.
+    /// If the menu's GameController is absent the level reloads the menu and stays disabled until
+    /// it does; a second LevelController destroys itself so instance stays unique.
     /// </summary>
     private void Awake() {
       if(GameController.instance == null) {
         print("GameController.instance is null, loading Menu");
         SceneManager.LoadScene("Menu");
+        enabled = false;
       }
       if(instance == null) {
         instance = this;

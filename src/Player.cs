@@ -55,6 +55,11 @@ public class Player : MonoBehaviour {
 
     // Start is called before the first frame update
     void Start() {
+        // Without the menu's GameController the level is loading the menu instead.
+        if (GameController.instance == null) {
+            enabled = false;
+            return;
+        }
         rb2D = GetComponent<Rigidbody2D>();
         animator = GetComponent<Animator>();
         animator.speed = startSpeed;
