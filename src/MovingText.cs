@@ -6,7 +6,7 @@ public class MovingText : MonoBehaviour
     [Range(1f, 3f)]
     public float startSpeedInPercentOfScreen = 1.5f;
     private float startSpeedInPixel;
-    private float curretSpeed;
+    private float currentSpeed;
     private float halfSpeed;
     private float centerX;
     private float slowBeginAt;
@@ -22,7 +22,7 @@ public class MovingText : MonoBehaviour
             // Speed is a percentage of screen width per frame; a 1000 wide canvas at 1.5 gives 15
             // per frame.
             startSpeedInPixel = (worldScreenWidth / 100) * startSpeedInPercentOfScreen;
-            curretSpeed = startSpeedInPixel;
+            currentSpeed = startSpeedInPixel;
             halfSpeed = startSpeedInPixel / 2;
             transform.position = new Vector3(worldScreenWidth, transform.position.y);
             // Text moves at half speed between 70% and 30% of the width, so it lingers near the
@@ -38,17 +38,17 @@ public class MovingText : MonoBehaviour
     void Update() {
         // Held still while the game is paused, because the step is per frame, not scaled by time.
         if (Time.timeScale != 0) {
-            if (curretSpeed == startSpeedInPixel) {
+            if (currentSpeed == startSpeedInPixel) {
                 if ((transform.position.x < slowBeginAt) && (transform.position.x > slowEndAt)) {
-                    curretSpeed = halfSpeed;
+                    currentSpeed = halfSpeed;
                 }
             }
-            if (curretSpeed == halfSpeed) {
+            if (currentSpeed == halfSpeed) {
                 if (transform.position.x < slowEndAt) {
-                    curretSpeed = startSpeedInPixel;
+                    currentSpeed = startSpeedInPixel;
                 }
             }
-            transform.position += Vector3.left * curretSpeed;
+            transform.position += Vector3.left * currentSpeed;
             if (transform.position.x < -2000) {
                 Destroy(gameObject);
             }

@@ -30,7 +30,7 @@ public class Player : MonoBehaviour {
     private float lastGroundedTime = 0;
 
     private bool increasingSpeed;
-    private int amountIncresed = 0;
+    private int amountIncreased = 0;
     private bool grounded = false;
     private static bool jumped = false;
     private static bool doubleJumped = false;
@@ -148,11 +148,11 @@ public class Player : MonoBehaviour {
         // Speed rises by increment every repeatRateSec seconds at most amountRepeat times; with
         // defaults, 2 grows to 4 after 100 seconds, capped near maxSpeed.
         if (increasingSpeed && GameController.instance.gameOver == false) {
-            if (amountRepeat > amountIncresed) {
+            if (amountRepeat > amountIncreased) {
                 if (animator.speed < maxSpeed) {
                     animator.speed += increment;
                 }
-                amountIncresed += 1;
+                amountIncreased += 1;
                 AudioManager.instance.pitchAdjust("Theme", animator.speed, startSpeed);
             } else {
                 increasingSpeed = false;
