@@ -148,11 +148,11 @@ public class LevelController : MonoBehaviour {
     /// Doubled coins apply to every source, so an amount of 3 under the booster adds 6.
     /// </summary>
     public void AddCoin(int amountToAdd = 1) {
-        int x = 1;
+        int multiplier = 1;
         if (isDoubleCoins) {
-            x = 2;
+            multiplier = 2;
         }
-        amountToAdd *= x;
+        amountToAdd *= multiplier;
         coinsCollected += amountToAdd;
         coinText.text = coinsCollected.ToString();
 
@@ -221,8 +221,8 @@ public class LevelController : MonoBehaviour {
 
     void SpawnBoosterPickable() {
         if(GameController.instance.gameOver == false && boosterCanBeSpawned) {
-            int var = Random.Range(0, boostersPickable.Length);
-            Instantiate(boostersPickable[var]);
+            int boosterIndex = Random.Range(0, boostersPickable.Length);
+            Instantiate(boostersPickable[boosterIndex]);
             boosterSpawnedTime = Time.timeSinceLevelLoad;
             boosterRandomedCooldown = Random.Range(boosterCooldownMin, boosterCooldownMax);
         }
